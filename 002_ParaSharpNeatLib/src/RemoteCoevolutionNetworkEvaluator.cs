@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using SharpNeatLib.NeuralNetwork;
+
+namespace ParaSharpNeatLib
+{
+    public abstract class RemoteCoevolutionNetworkEvaluator : RemoteNetworkEvaluator
+    {
+        protected RemoteCoevolutionNetworkEvaluator()
+            : base()
+        {
+
+        }
+
+        /// <summary>
+        /// Subclasses supply the network group judged together in one coevolution evaluation.
+        /// </summary>
+        public abstract List<INetwork> Networks { get; set; }
+    }
+}
