@@ -13,7 +13,7 @@ namespace DistributedMaxExperimentWorker
         {
             TcpChannel channel = new TcpChannel(51050);
             ChannelServices.RegisterChannel(channel, false);
-            RemoteNetworkEvaluator svc = new RemoteMaxNetworkEvaluator(5, "C:\\temp\\SharpNEAT_1_04_Src_Bin\\SharpNeat\\src\\DistributedMaxExperimentWorker\\testdata.txt");
+            RemoteNetworkEvaluator svc = new RemoteMaxNetworkEvaluator(5, args.Length > 0 ? args[0] : "C:\\temp\\SharpNEAT_1_04_Src_Bin\\SharpNeat\\src\\DistributedMaxExperimentWorker\\testdata.txt");
             RemotingServices.Marshal(svc, "RemoteNetworkEvaluator");
             System.Console.WriteLine("Worker has published its " + svc.ToString() + "\n");
             System.Console.WriteLine("Press enter to exit.");

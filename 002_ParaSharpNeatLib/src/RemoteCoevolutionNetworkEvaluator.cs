@@ -8,7 +8,7 @@ namespace ParaSharpNeatLib
         protected RemoteCoevolutionNetworkEvaluator()
             : base()
         {
-
+            coevolution = true;
         }
 
         /// <summary>

@@ -6,7 +6,7 @@ using System.Runtime.Remoting.Channels.Tcp;
 
 namespace ParaSharpNeatLib
 {
-	public class Worker
+	public class Worker<T> where T : RemoteNetworkEvaluator, new()
 	{
 
 		/// <summary>
@@ -18,7 +18,7 @@ namespace ParaSharpNeatLib
 			TcpChannel channel = new TcpChannel(51050);
 			ChannelServices.RegisterChannel(channel, false);
 
-			RemoteNetworkEvaluator evaluator = new RemoteNetworkEvaluator();
+			RemoteNetworkEvaluator evaluator = new T();
 			System.Runtime.Remoting.RemotingServices.Marshal(evaluator, "RemoteNetworkEvaluator");
 
 			Console.WriteLine("Worker has published its " + evaluator.ToString() + "\n");
