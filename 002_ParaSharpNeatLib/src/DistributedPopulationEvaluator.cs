@@ -22,6 +22,8 @@ namespace ParaSharpNeatLib
         protected Population population;
         protected List<EvaluateDelegate> runEvaluateDelegate = new List<EvaluateDelegate>();
         protected List<AsyncEvaluation> evals = new List<AsyncEvaluation>();
+        protected long failedCount;
+        protected Exception evaluationError;
 
         public DistributedPopulationEvaluator(IActivationFunction activationFn, List<string> nodes)
         {
@@ -52,6 +54,8 @@ namespace ParaSharpNeatLib
         public void EvaluatePopulation(Population pop, EvolutionAlgorithm ea)
         {
             this.population = pop;
+            evaluationError = null;
+            Interlocked.Exchange(ref failedCount, 0);
 
             int sizeGenomes = pop.GenomeList.Count;
             long startCount = Interlocked.Read(ref evaluationCount);
@@ -104,10 +108,12 @@ namespace ParaSharpNeatLib
                 }
             }
 
-            while ((Interlocked.Read(ref evaluationCount) - startCount < sizeGenomes))
+            while ((Interlocked.Read(ref evaluationCount) - startCount + Interlocked.Read(ref failedCount) < sizeGenomes))
             {
                 Thread.Sleep(1000);
             }
+            if (evaluationError != null)
+                throw new Exception("Evaluating networks on a worker failed.", evaluationError);
         }
 
         public ulong EvaluationCount
@@ -132,7 +138,18 @@ namespace ParaSharpNeatLib
             AsyncResult result = (AsyncResult)ar;
             EvaluateDelegate del = (EvaluateDelegate)result.AsyncDelegate;
 
-            AsyncEvaluation eval = del.EndInvoke(ar);
+            AsyncEvaluation eval;
+            try
+            {
+                eval = del.EndInvoke(ar);
+            }
+            catch (Exception e)
+            {
+                // Thrown to the caller of EvaluatePopulation once all parts are back.
+                evaluationError = e;
+                Interlocked.Add(ref failedCount, ((AsyncEvaluation)del.Target).IDs.Length);
+                return;
+            }
 
             lock (this.population)
             {

@@ -14,6 +14,6 @@ namespace ParaSharpNeatLib
         /// <summary>
         /// Subclasses supply the network group judged together in one coevolution evaluation.
         /// </summary>
-        public abstract List<INetwork> Networks { get; set; }
+        public abstract override List<INetwork> Networks { get; set; }
     }
 }

@@ -49,7 +49,7 @@ namespace ParaSharpNeatLib
         }
 
         protected List<INetwork> networks;
-        public List<INetwork> Networks
+        public virtual List<INetwork> Networks
         {
             get { return networks; }
             set { networks = value; }

@@ -67,25 +67,46 @@ namespace ParaSharpNeatLib.Tests
             }
         }
 
-        [Fact]
-        public void CoevolutionEvaluatorPublishedByWorkerGetsTheWholeNetworkGroup()
+        /// <summary>
+        /// Runs the body while Worker&lt;T&gt;.Main serves in its own AppDomain.
+        /// </summary>
+        static void WithWorker<T>(ThreadStart body) where T : RemoteNetworkEvaluator, new()
         {
             AppDomain domain = AppDomain.CreateDomain("worker", null, AppDomain.CurrentDomain.BaseDirectory, null, false);
-            WorkerHost host = (WorkerHost)domain.CreateInstanceAndUnwrap(
-                typeof(WorkerHost).Assembly.FullName, typeof(WorkerHost).FullName);
+            WorkerHost<T> host = (WorkerHost<T>)domain.CreateInstanceAndUnwrap(
+                typeof(WorkerHost<T>).Assembly.FullName, typeof(WorkerHost<T>).FullName);
             host.Start();
             try
             {
-                Population pop = NewPopulation();
-                evaluator.EvaluatePopulation(pop, null);
-                foreach (IGenome genome in pop.GenomeList)
-                    Assert.Equal(4.0, genome.Fitness);
+                body();
             }
             finally
             {
                 host.Stop();
                 AppDomain.Unload(domain);
             }
+        }
+
+        [Fact]
+        public void CoevolutionEvaluatorPublishedByWorkerGetsTheWholeNetworkGroup()
+        {
+            WithWorker<GroupSizeEvaluator>(delegate
+            {
+                Population pop = NewPopulation();
+                evaluator.EvaluatePopulation(pop, null);
+                foreach (IGenome genome in pop.GenomeList)
+                    Assert.Equal(4.0, genome.Fitness);
+            });
+        }
+
+        [Fact]
+        public void FailureOnAWorkerIsThrownToTheCaller()
+        {
+            WithWorker<FailingEvaluator>(delegate
+            {
+                Exception e = Assert.Throws<Exception>(delegate { evaluator.EvaluatePopulation(NewPopulation(), null); });
+                Assert.IsType<InvalidOperationException>(e.InnerException);
+            });
         }
     }
 
@@ -94,15 +115,16 @@ namespace ParaSharpNeatLib.Tests
     /// </summary>
     public class GroupSizeEvaluator : RemoteCoevolutionNetworkEvaluator
     {
+        List<INetwork> group;
         public override List<INetwork> Networks
         {
-            get { return networks; }
-            set { networks = value; }
+            get { return group; }
+            set { group = value; }
         }
 
         public override double EvaluateNetwork(INetwork network)
         {
-            return networks == null ? 0 : networks.Count;
+            return group == null ? 0 : group.Count;
         }
 
         public override string EvaluatorStateMessage { get { return ""; } }
@@ -115,10 +137,21 @@ namespace ParaSharpNeatLib.Tests
     }
 
     /// <summary>
-    /// Runs Worker&lt;GroupSizeEvaluator&gt;.Main in its own AppDomain, with a console input that
+    /// An evaluator that fails on every network.
+    /// </summary>
+    public class FailingEvaluator : GroupSizeEvaluator
+    {
+        public override double EvaluateNetwork(INetwork network)
+        {
+            throw new InvalidOperationException("Evaluation failed.");
+        }
+    }
+
+    /// <summary>
+    /// Runs Worker&lt;T&gt;.Main in its own AppDomain, with a console input that
     /// gives Enter only when stopped.
     /// </summary>
-    public class WorkerHost : MarshalByRefObject
+    public class WorkerHost<T> : MarshalByRefObject where T : RemoteNetworkEvaluator, new()
     {
         EnterReader input = new EnterReader();
         Thread thread;
@@ -133,7 +166,7 @@ namespace ParaSharpNeatLib.Tests
 
         void Run()
         {
-            Worker<GroupSizeEvaluator>.Main(new string[0]);
+            Worker<T>.Main(new string[0]);
         }
 
         public void Stop()
