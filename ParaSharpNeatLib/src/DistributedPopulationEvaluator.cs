@@ -102,7 +102,7 @@ namespace ParaSharpNeatLib
                 }
                 lock (this.runEvaluateDelegate)
                 {
-                    IAsyncResult iar = this.runEvaluateDelegate[i].BeginInvoke(ids, n_part,
+                    this.runEvaluateDelegate[i].BeginInvoke(ids, n_part,
                         0.00001,
                         new AsyncCallback(EvaluationComplete), null);
                 }
