@@ -14,7 +14,7 @@ namespace ParaSharpNeatLib
         double[] fitness;
 
         /// <summary>
-        /// IDs of the genomes in their popopulation object
+        /// IDs of the genomes in their population object
         /// </summary>
         public int[] IDs
         {
@@ -52,21 +52,21 @@ namespace ParaSharpNeatLib
         /// <summary>
         /// This function performs the work of the evaluation.
         /// </summary>
-        /// <param name="id"></param>
+        /// <param name="ids"></param>
         /// <param name="networks"></param>
-        /// <param name="MIN_GENOME_FITNESS"></param>
+        /// <param name="minGenomeFitness"></param>
         /// <returns>This evaluation object holding the IDs and fitness values.</returns>
-        public AsyncEvaluation Evaluate(int[] id, List<INetwork> networks, double MIN_GENOME_FITNESS)
+        public AsyncEvaluation Evaluate(int[] ids, List<INetwork> networks, double minGenomeFitness)
         {
-            ids = id;
+            this.ids = ids;
             fitness = evaluator.EvaluateNetworks(networks);
 
             for (int i = 0; i < fitness.Length; i++)
             {
                 if (networks[i] == null)
-                    fitness[i] = MIN_GENOME_FITNESS;
+                    fitness[i] = minGenomeFitness;
                 else
-                    fitness[i] = Math.Max(fitness[i], MIN_GENOME_FITNESS);
+                    fitness[i] = Math.Max(fitness[i], minGenomeFitness);
             }
             return this;
         }

@@ -165,6 +165,6 @@ namespace ParaSharpNeatLib
             Interlocked.Add(ref evaluationCount, eval.IDs.Length);
         }
 
-        protected delegate AsyncEvaluation EvaluateDelegate(int[] id, List<INetwork> networks, double MIN_GENOME_FITNESS);
+        protected delegate AsyncEvaluation EvaluateDelegate(int[] ids, List<INetwork> networks, double minGenomeFitness);
     }
 }
